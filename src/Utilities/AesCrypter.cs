@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Common.Utilities
+{
+    /// <summary>
+    /// Encrypts text to Base64 and decrypts it back with AES. It uses a key derived from a string
+    /// and an IV supplied by the caller.
+    /// </summary>
+    public class AesCrypter
+    {
+        private byte[] ykey;
+        private byte[] keyiv;
+
+        private string key;
+
+        public byte[] KeyIv
+        {
+            get { return keyiv; }
+            set { keyiv = value; }
+        }
+
+        public string Key
+        {
+            get { return key; }
+            // Setting the key recomputes the derived key bytes at once, so Encrypt and Decrypt
+            // always use the latest string. A null key string throws in IvKey.
+            set
+            {
+                key = value;
+                ykey = IvKey(key);
+            }
+        }
+
+        public AesCrypter(string key, byte[] keyIv)
+        {
+            Key = key;
+            KeyIv = keyIv;
+        }
+
+        public string Encrypt(string message)
+        {
+            // The key and IV are checked here so that a missing value fails with a message before
+            // any Base64 or cipher work starts.
+            if (ykey == null)
+            {
+                throw new Exception("请指定AES-KEY!");
+            }
+            if (keyiv == null)
+            {
+                throw new Exception("请指定AES-KEY-IV!");
+            }
+            return Convert.ToBase64String(Encryptor(message, ykey, keyiv));
+        }
+
+        public string Decrypt(string encryptedString)
+        {
+            if (ykey == null)
+            {
+                throw new Exception("请指定AES-KEY!");
+
+            }
+            if (keyiv == null)
+            {
+                throw new Exception("请指定AES-KEY-IV!");
+            }
+
+            // The input must be Base64, as produced by Encrypt. Other text throws FormatException
+            // before decryption.
+            var cipher = Convert.FromBase64String(encryptedString);
+            return Decryptor(cipher, ykey, keyiv);
+        }
+
+        /// <summary>
+        /// Pads the string with '0' characters until it reaches at least 32 characters, then cuts
+        /// it to exactly 32. For example, "abc" becomes "abc" followed by 29 zeros. An ASCII key
+        /// gives 32 bytes, a 256-bit AES key. Non-ASCII characters encode to more bytes, which
+        /// changes the key length.
+        /// </summary>
+        private byte[] IvKey(string o)
+        {
+            while (true)
+            {
+                if (o.Length < 32)
+                {
+                    o = o + "00000000000000000000000000000000";
+                }
+                else
+                {
+                    o = o.Substring(0, 32);
+                    break;
+                }
+            }
+            return Encoding.UTF8.GetBytes(o);
+        }
+
+        private byte[] Encryptor(string o, byte[] s, byte[] w)
+        {
+            byte[] encrypted = null;
+            // An empty message is rejected as well as null, so the empty string cannot be
+            // encrypted.
+            if (o == null || o.Length <= 0)
+            {
+                throw new ArgumentNullException("Data");
+            }
+            if (s == null || s.Length <= 0)
+            {
+                throw new ArgumentNullException("KEY");
+            }
+            if (w == null || w.Length <= 0)
+            {
+                throw new ArgumentNullException("AES-KEY-IV");
+            }
+            using (var aes = Aes.Create())
+            {
+                // If no AES implementation is available, the method returns null instead of
+                // throwing.
+                if (aes != null)
+                {
+                    aes.Key = s;
+                    aes.IV = w;
+                    var enc = aes.CreateEncryptor(aes.Key, aes.IV);
+                    using (var ms = new MemoryStream())
+                    {
+                        using (var cs = new CryptoStream(ms, enc, CryptoStreamMode.Write))
+                        {
+                            // Disposing the writer also closes the CryptoStream, which writes the
+                            // final padded block. ToArray must run after that point or the output
+                            // would lack its last block.
+                            using (var sw = new StreamWriter(cs))
+                            {
+                                sw.Write(o);
+                            }
+                            // ToArray still works after the MemoryStream has been closed by the
+                            // writer's disposal.
+                            encrypted = ms.ToArray();
+                        }
+                    }
+                }
+            }
+            return encrypted;
+        }
+
+        private string Decryptor(byte[] o, byte[] s, byte[] w)
+        {
+            string text = null;
+            if (o == null || o.Length <= 0)
+            {
+                throw new ArgumentNullException("Data");
+            }
+            if (s == null || s.Length <= 0)
+            {
+                throw new ArgumentNullException("KEY");
+            }
+            if (w == null || w.Length <= 0)
+            {
+                throw new ArgumentNullException("AES-KEY-IV");
+            }
+            using (var aes = Aes.Create())
+            {
+                if (aes != null)
+                {
+                    aes.Key = s;
+                    aes.IV = w;
+                    var dec = aes.CreateDecryptor(aes.Key, aes.IV);
+                    using (var ms = new MemoryStream(o))
+                    {
+                        using (var cs = new CryptoStream(ms, dec, CryptoStreamMode.Read))
+                        {
+                            using (var sr = new StreamReader(cs))
+                            {
+                                // The reader decodes the plaintext as UTF-8, matching the
+                                // StreamWriter default used when encrypting.
+                                text = sr.ReadToEnd();
+                            }
+                        }
+                    }
+                }
+            }
+            return text;
+        }
+    }
+}
