@@ -6,6 +6,12 @@ namespace Common
     {
         public static double ToleranceOfSvg2Xaml = 0.5;
 
+        // Upper-cased names of the XAML elements that GalleryShapeHelper looks for.
+        public const string CHILDREN_NODENAME = "DRAWINGGROUP.CHILDREN";
+        public const string GEOMETRYDRAWING_NODENAME = "GEOMETRYDRAWING";
+        public const string GEOMETRY_NODENAME = "GEOMETRYDRAWING.GEOMETRY";
+        public const string PATHGEOMETRY_NODENAME = "PATHGEOMETRY";
+
         /// <summary>
         /// Returns a short release label such as "WIN10" or "2012 R2/WIN8.1". Unmatched platform or
         /// version numbers give "NONE", and any exception while reading the version gives "UNKNOW".

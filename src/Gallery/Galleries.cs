@@ -21,6 +21,40 @@ namespace Common.Gallery
         public Galleries() { }
 
         /// <summary>
+        /// Scans the system and the user gallery directories and reads each gallery file found
+        /// into its list. A file that fails to decrypt or read is left out.
+        /// </summary>
+        public void LoadGalleries(string sysGalleryPath, string userGalleryPath, string key, byte[] iv)
+        {
+            _sysGalleryPath = sysGalleryPath;
+            _userGalleryPath = userGalleryPath;
+            SysGalleriesList = new List<Gallery>();
+            UserGalleriesList = new List<Gallery>();
+            GetGalleryXmlFilePaths();
+            foreach (var file in _sysFilesPath)
+            {
+                LoadGallery(file, key, iv, false, SysGalleriesList);
+            }
+            foreach (var file in _filesPath)
+            {
+                LoadGallery(file, key, iv, true, UserGalleriesList);
+            }
+        }
+
+        private void LoadGallery(string file, string key, byte[] iv, bool isUserGallery, List<Gallery> galleries)
+        {
+            try
+            {
+                var gallery = ReadXmlString(GetDecryptedStringFromXml(file, key, iv, true, isUserGallery), !isUserGallery);
+                if (gallery != null)
+                {
+                    galleries.Add(gallery);
+                }
+            }
+            catch (Exception) { }
+        }
+
+        /// <summary>
         /// Scans gallery directory and get paths of the Gallery xml.
         /// </summary>
         private void GetGalleryXmlFilePaths()

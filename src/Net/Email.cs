@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Mail;
@@ -12,7 +13,7 @@ namespace Common.Net
         static Email()
         { }
         //签名部分
-        private static readonly string _SmtpServer = "smtp.163.com";
+        private static readonly string _SmtpServer = ConfigurationManager.AppSettings["SmtpServer"] ?? "smtp.163.com";
         private static readonly string _ReceiveName = "errors@mail.example";
         private static readonly string _SendName = "sender@mail.example";//邮箱的账号名
         private static readonly string _SendPwd = "YOUR_SMTP_PASSWORD";//邮箱的账号密码
@@ -90,8 +91,8 @@ namespace Common.Net
                 msg.Attachments.Add(attachment);//添加附件
             }
 
-            // No port or SSL is set, so the client's defaults apply; Send is synchronous and
-            // blocks the calling thread.
+            // The port comes from the system.net/mailSettings setting, else the client's default;
+            // no SSL is set. Send is synchronous and blocks the calling thread.
             SmtpClient smtp = new SmtpClient
             {
                 Host = _SmtpServer,//信任授权的发邮件服务器地址

@@ -162,7 +162,8 @@ namespace Common.Utilities
             // 2. check gallery type and remove gallery type suffix
             if (isGallery)
             {
-                var galleryType = decryptedString.Substring(decryptedString.Length - 3);
+                var tagLength = isUserGallery ? "<User>".Length : "<*>".Length;
+                var galleryType = decryptedString.Substring(decryptedString.Length - tagLength);
 
                 if (isUserGallery)
                 {
@@ -176,7 +177,7 @@ namespace Common.Utilities
                     throw new GalleryTypeWrongException(GalleryTypeWrongType.System, filename, "");
                 }
 
-                decryptedString = decryptedString.Substring(0, decryptedString.Length - 3);
+                decryptedString = decryptedString.Substring(0, decryptedString.Length - tagLength);
             }
 
             return decryptedString;   
