@@ -39,7 +39,7 @@ namespace Common
                         // ignored.
                         var vsion = os.Version.Minor;
                         if (vsion == 90)
-                            retStr = "2000";
+                            retStr = "ME";
                         else
                         {
                             switch (vsion)

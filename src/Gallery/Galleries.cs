@@ -30,6 +30,8 @@ namespace Common.Gallery
             _userGalleryPath = userGalleryPath;
             SysGalleriesList = new List<Gallery>();
             UserGalleriesList = new List<Gallery>();
+            _sysFilesPath.Clear();
+            _filesPath.Clear();
             GetGalleryXmlFilePaths();
             foreach (var file in _sysFilesPath)
             {
@@ -88,7 +90,7 @@ namespace Common.Gallery
                         }
                     }
                 }
-                catch (Exception) { return; }
+                catch (Exception) { }
             }
             //Get file paths in User Gallery Directory.
             if (_userGalleryPath != null)

@@ -210,7 +210,7 @@ namespace Common.Gallery
             }
             retGeometry = null;
             // When the attribute is present, the child geometries are added side by side without a
-            // union. When it is absent, they are unioned one by one.
+            // union and clipped to it. When it is absent, they are unioned one by one.
             if (clipGeometry != null)
             {
                 PathGeometry pathGeometry = new PathGeometry();
@@ -218,8 +218,7 @@ namespace Common.Gallery
                 {
                     pathGeometry.AddGeometry(item);
                 }
-                pathGeometry.Transform = Transform.Parse(clipGeometry);
-                retGeometry = pathGeometry;
+                retGeometry = Geometry.Combine(pathGeometry, Geometry.Parse(clipGeometry), GeometryCombineMode.Intersect, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
             }
             else
             {
@@ -302,8 +301,7 @@ namespace Common.Gallery
                                     Geometry figures = Geometry.Parse(pathGeometryNode.Attributes["Figures"].InnerText.Trim());
                                     PathGeometry pathGeometry = new PathGeometry();
                                     pathGeometry.AddGeometry(figures);
-                                    pathGeometry.Transform = Transform.Parse(retTransform);
-                                    retGeometry = pathGeometry;
+                                    retGeometry = Geometry.Combine(pathGeometry, Geometry.Parse(retTransform), GeometryCombineMode.Intersect, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
                                 }
                             }
                         }

@@ -98,7 +98,11 @@ namespace Common.Net
                 Host = _SmtpServer,//信任授权的发邮件服务器地址
                 Credentials = new NetworkCredential(_SendName, _SendPwd) // 认证授权
             };
-            smtp.Send(msg);
+            using (msg)
+            using (smtp)
+            {
+                smtp.Send(msg);
+            }
         }
     }
 }

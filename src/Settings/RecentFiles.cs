@@ -29,7 +29,7 @@ namespace Common.Settings
 			}
 			catch (Exception ex)
 			{
-				File.Copy(Environment.CurrentDirectory + Messages.GetMessage(1300), filePathname);
+				File.Copy(Environment.CurrentDirectory + Messages.GetMessage(1300), filePathname, true);
 				try
 				{
 					doc.Load(path);
@@ -75,7 +75,7 @@ namespace Common.Settings
 				{
 					recentFiles.RemoveAt(0);
 				}
-				recentFiles.Add(pathname);
+				recentFiles.Add(pathname.Trim());
 				doc[Messages.GetMessage(1436)][Messages.GetMessage(1462)].InnerText = recentFiles.Count.ToString();
 				// Writes in reverse: for list [a, b, c], element 0 gets c, element 1 b, element 2
 				// a. Each numbered element must already exist in the document, or the indexer

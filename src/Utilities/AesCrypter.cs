@@ -75,9 +75,8 @@ namespace Common.Utilities
 
         /// <summary>
         /// Pads the string with '0' characters until it reaches at least 32 characters, then cuts
-        /// it to exactly 32. For example, "abc" becomes "abc" followed by 29 zeros. An ASCII key
-        /// gives 32 bytes, a 256-bit AES key. Non-ASCII characters encode to more bytes, which
-        /// changes the key length.
+        /// it to exactly 32. For example, "abc" becomes "abc" followed by 29 zeros. Its UTF-8 bytes
+        /// are cut to 32, a 256-bit AES key, so a key with non-ASCII characters works as well.
         /// </summary>
         private byte[] IvKey(string o)
         {
@@ -93,7 +92,9 @@ namespace Common.Utilities
                     break;
                 }
             }
-            return Encoding.UTF8.GetBytes(o);
+            var bytes = Encoding.UTF8.GetBytes(o);
+            Array.Resize(ref bytes, 32);
+            return bytes;
         }
 
         private byte[] Encryptor(string o, byte[] s, byte[] w)

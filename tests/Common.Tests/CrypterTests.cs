@@ -21,6 +21,8 @@ namespace Common.Tests
             var crypter = new AesCrypter(Key, Iv);
             const string text = "Shapes 图形";
             Assert.Equal(text, crypter.Decrypt(crypter.Encrypt(text)));
+            var chineseKey = new AesCrypter("图形密钥", Iv);
+            Assert.Equal(text, chineseKey.Decrypt(chineseKey.Encrypt(text)));
 
             var noIv = Assert.Throws<Exception>(() => new AesCrypter(Key, null).Encrypt(text));
             Assert.Equal("请指定AES-KEY-IV!", noIv.Message);
