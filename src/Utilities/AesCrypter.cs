@@ -11,7 +11,7 @@ namespace Common.Utilities
     /// </summary>
     public class AesCrypter
     {
-        private byte[] ykey;
+        private byte[] keyBytes;
         private byte[] keyiv;
 
         private string key;
@@ -26,11 +26,11 @@ namespace Common.Utilities
         {
             get { return key; }
             // Setting the key recomputes the derived key bytes at once, so Encrypt and Decrypt
-            // always use the latest string. A null key string throws in IvKey.
+            // always use the latest string. A null key string throws in GetKeyBytes.
             set
             {
                 key = value;
-                ykey = IvKey(key);
+                keyBytes = GetKeyBytes(key);
             }
         }
 
@@ -44,7 +44,7 @@ namespace Common.Utilities
         {
             // The key and IV are checked here so that a missing value fails with a message before
             // any Base64 or cipher work starts.
-            if (ykey == null)
+            if (keyBytes == null)
             {
                 throw new Exception("请指定AES-KEY!");
             }
@@ -52,12 +52,12 @@ namespace Common.Utilities
             {
                 throw new Exception("请指定AES-KEY-IV!");
             }
-            return Convert.ToBase64String(Encryptor(message, ykey, keyiv));
+            return Convert.ToBase64String(Encryptor(message, keyBytes, keyiv));
         }
 
         public string Decrypt(string encryptedString)
         {
-            if (ykey == null)
+            if (keyBytes == null)
             {
                 throw new Exception("请指定AES-KEY!");
 
@@ -70,7 +70,7 @@ namespace Common.Utilities
             // The input must be Base64, as produced by Encrypt. Other text throws FormatException
             // before decryption.
             var cipher = Convert.FromBase64String(encryptedString);
-            return Decryptor(cipher, ykey, keyiv);
+            return Decryptor(cipher, keyBytes, keyiv);
         }
 
         /// <summary>
@@ -78,39 +78,39 @@ namespace Common.Utilities
         /// it to exactly 32. For example, "abc" becomes "abc" followed by 29 zeros. Its UTF-8 bytes
         /// are cut to 32, a 256-bit AES key, so a key with non-ASCII characters works as well.
         /// </summary>
-        private byte[] IvKey(string o)
+        private byte[] GetKeyBytes(string keyString)
         {
             while (true)
             {
-                if (o.Length < 32)
+                if (keyString.Length < 32)
                 {
-                    o = o + "00000000000000000000000000000000";
+                    keyString = keyString + "00000000000000000000000000000000";
                 }
                 else
                 {
-                    o = o.Substring(0, 32);
+                    keyString = keyString.Substring(0, 32);
                     break;
                 }
             }
-            var bytes = Encoding.UTF8.GetBytes(o);
+            var bytes = Encoding.UTF8.GetBytes(keyString);
             Array.Resize(ref bytes, 32);
             return bytes;
         }
 
-        private byte[] Encryptor(string o, byte[] s, byte[] w)
+        private byte[] Encryptor(string message, byte[] aesKey, byte[] aesIv)
         {
             byte[] encrypted = null;
             // An empty message is rejected as well as null, so the empty string cannot be
             // encrypted.
-            if (o == null || o.Length <= 0)
+            if (message == null || message.Length <= 0)
             {
                 throw new ArgumentNullException("Data");
             }
-            if (s == null || s.Length <= 0)
+            if (aesKey == null || aesKey.Length <= 0)
             {
                 throw new ArgumentNullException("KEY");
             }
-            if (w == null || w.Length <= 0)
+            if (aesIv == null || aesIv.Length <= 0)
             {
                 throw new ArgumentNullException("AES-KEY-IV");
             }
@@ -120,8 +120,8 @@ namespace Common.Utilities
                 // throwing.
                 if (aes != null)
                 {
-                    aes.Key = s;
-                    aes.IV = w;
+                    aes.Key = aesKey;
+                    aes.IV = aesIv;
                     var enc = aes.CreateEncryptor(aes.Key, aes.IV);
                     using (var ms = new MemoryStream())
                     {
@@ -132,7 +132,7 @@ namespace Common.Utilities
                             // would lack its last block.
                             using (var sw = new StreamWriter(cs))
                             {
-                                sw.Write(o);
+                                sw.Write(message);
                             }
                             // ToArray still works after the MemoryStream has been closed by the
                             // writer's disposal.
@@ -144,18 +144,18 @@ namespace Common.Utilities
             return encrypted;
         }
 
-        private string Decryptor(byte[] o, byte[] s, byte[] w)
+        private string Decryptor(byte[] cipher, byte[] aesKey, byte[] aesIv)
         {
             string text = null;
-            if (o == null || o.Length <= 0)
+            if (cipher == null || cipher.Length <= 0)
             {
                 throw new ArgumentNullException("Data");
             }
-            if (s == null || s.Length <= 0)
+            if (aesKey == null || aesKey.Length <= 0)
             {
                 throw new ArgumentNullException("KEY");
             }
-            if (w == null || w.Length <= 0)
+            if (aesIv == null || aesIv.Length <= 0)
             {
                 throw new ArgumentNullException("AES-KEY-IV");
             }
@@ -163,10 +163,10 @@ namespace Common.Utilities
             {
                 if (aes != null)
                 {
-                    aes.Key = s;
-                    aes.IV = w;
+                    aes.Key = aesKey;
+                    aes.IV = aesIv;
                     var dec = aes.CreateDecryptor(aes.Key, aes.IV);
-                    using (var ms = new MemoryStream(o))
+                    using (var ms = new MemoryStream(cipher))
                     {
                         using (var cs = new CryptoStream(ms, dec, CryptoStreamMode.Read))
                         {
