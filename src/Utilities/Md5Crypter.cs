@@ -35,14 +35,14 @@ namespace Common.Utilities
                 // throws on null text.
                 byte[]       result = MD5(Encoding.GetEncoding(encodingName).GetBytes(str));
                 string       md5Str = "";
-                string       M      = null;
+                string       hex    = null;
                 for (int i = 0; i < result.Length; i++)
                 {
                     // The "x" format drops the leading zero, so 0x0A becomes "a". The next line
                     // pads it back to "0a" so every byte takes exactly two characters.
-                    M       = result[i].ToString("x");
-                    M       = M.Length < 2 ? "0" + M : M;
-                    md5Str += M;
+                    hex     = result[i].ToString("x");
+                    hex     = hex.Length < 2 ? "0" + hex : hex;
+                    md5Str += hex;
                 }
                 return md5Str;
             }
@@ -64,7 +64,7 @@ namespace Common.Utilities
             var       fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
             byte[]    result;
             var       md5Str = "";
-            string    M;
+            string    hex;
             int       i;
             result = new byte[fileStream.Length];
 
@@ -75,9 +75,9 @@ namespace Common.Utilities
 
             for (i = 0; i < result.Length; i++)
             {
-                M       = result[i].ToString("x");
-                M       = M.Length < 2 ? "0" + M : M;
-                md5Str += M;
+                hex     = result[i].ToString("x");
+                hex     = hex.Length < 2 ? "0" + hex : hex;
+                md5Str += hex;
             }
             return md5Str;
         }
@@ -95,12 +95,12 @@ namespace Common.Utilities
                 // The code page must be one that Encoding.GetEncoding recognises, or it throws.
                 byte[] result = MD5(Encoding.GetEncoding(encodingCodepage).GetBytes(str));
                 string md5Str = "";
-                string M;
+                string hex;
                 for (int i = 0; i < result.Length; i++)
                 {
-                    M = result[i].ToString("x");
-                    M = M.Length < 2 ? "0" + M : M;
-                    md5Str += M;
+                    hex = result[i].ToString("x");
+                    hex = hex.Length < 2 ? "0" + hex : hex;
+                    md5Str += hex;
                 }
                 return md5Str;
             }
@@ -113,12 +113,11 @@ namespace Common.Utilities
         /// <summary>
         /// 计算MD5字符码
         /// </summary>
-        /// <param name="o">要进行计算的字节数组</param>
+        /// <param name="bytes">要进行计算的字节数组</param>
         /// <returns>计算后生成的字节数组</returns>
-        private static byte[] MD5(object o)
+        private static byte[] MD5(byte[] bytes)
         {
-            // The caller must pass a byte array, because the cast throws for any other type.
-            return new MD5CryptoServiceProvider().ComputeHash((byte[])o);
+            return new MD5CryptoServiceProvider().ComputeHash(bytes);
         }
     }
 }
