@@ -48,11 +48,7 @@ namespace Common.Utilities
                 var xmlHeader = "<" + rootElementName + ">\n<FileHeader>" + fileHeaderString + "</FileHeader></" +
                                 rootElementName + ">";
                 xmlDoc = new XmlDocument();
-                while (true)
-                {
-                    xmlDoc.LoadXml(xmlHeader);
-                    break;
-                }
+                xmlDoc.LoadXml(xmlHeader);
             }
 
             {
@@ -62,39 +58,34 @@ namespace Common.Utilities
                 try
                 {
                     var rootNode = xmlDoc[rootElementName];
-                    while (true)
+                    XmlElement tmpXmlElement;
+
+                    // md5 code
                     {
-                        XmlElement tmpXmlElement;
+                        tmpXmlElement = xmlDoc.CreateElement("Md5Code");
+                        tmpXmlElement.InnerText = md5Code;
+                        rootNode.AppendChild(tmpXmlElement);
+                    }
+                    // encrypted string
+                    {
+                        tmpXmlElement = xmlDoc.CreateElement("EncryptedData");
+                        tmpXmlElement.InnerText = encryptedXmlString;
+                        rootNode.AppendChild(tmpXmlElement);
+                    }
+                    // save picture size and picture to xml if need
+                    if (picSize > 0 && picBase64 != null)
+                    {
+                        var pictureElement = xmlDoc.CreateElement("Picture");
 
-                        // md5 code
-                        {
-                            tmpXmlElement = (XmlElement)xmlDoc.CreateElement("Md5Code");
-                            tmpXmlElement.InnerText = md5Code;
-                            rootNode.AppendChild(tmpXmlElement);
-                        }
-                        // encrypted string
-                        {
-                            tmpXmlElement = (XmlElement)xmlDoc.CreateElement("EncryptedData");
-                            tmpXmlElement.InnerText = encryptedXmlString;
-                            rootNode.AppendChild(tmpXmlElement);
-                        }
-                        // save picture size and picture to xml if need
-                        if (picSize > 0 && picBase64 != null)
-                        {
-                            var pictureElement = (XmlElement)xmlDoc.CreateElement("Picture");
+                        tmpXmlElement = xmlDoc.CreateElement("Size");
+                        tmpXmlElement.InnerText = picSize.ToString();
+                        pictureElement.AppendChild(tmpXmlElement);
 
-                            tmpXmlElement = (XmlElement)xmlDoc.CreateElement("Size");
-                            tmpXmlElement.InnerText = picSize.ToString();
-                            pictureElement.AppendChild(tmpXmlElement);
+                        tmpXmlElement = xmlDoc.CreateElement("Content");
+                        tmpXmlElement.InnerText = picBase64;
+                        pictureElement.AppendChild(tmpXmlElement);
 
-                            tmpXmlElement = (XmlElement)xmlDoc.CreateElement("Content");
-                            tmpXmlElement.InnerText = picBase64;
-                            pictureElement.AppendChild(tmpXmlElement);
-
-                            rootNode.AppendChild(pictureElement);
-                        }
-
-                        break;
+                        rootNode.AppendChild(pictureElement);
                     }
                 }
                 catch (Exception e)
@@ -147,7 +138,7 @@ namespace Common.Utilities
                 var encryptedData = xmlDoc[rootElementName]["EncryptedData"].InnerText.Trim();
 
 
-                if (md5String.Equals(Md5Crypter.MD5OfStringUTF8((encryptedData))))
+                if (md5String.Equals(Md5Crypter.MD5OfStringUTF8(encryptedData)))
                 {
                     var aesCrypter = new AesCrypter(key, iv);
                     decryptedString = aesCrypter.Decrypt(encryptedData);
