@@ -87,12 +87,12 @@ namespace Common.Gallery
                 if (pathGeometry == null)
                 {
                     // Make the first geometry a path geometry to collect the geometries into one geometry
-                    pathGeometry = (PathGeometry)geo.GetFlattenedPathGeometry(Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
+                    pathGeometry = geo.GetFlattenedPathGeometry(Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
                 }
                 else
                 {
                     // Combine the geometry and the first path geometry.
-                    pathGeometry = (PathGeometry)Geometry.Combine(pathGeometry, geo, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
+                    pathGeometry = Geometry.Combine(pathGeometry, geo, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
                 }
             }
             if (pathGeometry != null)
@@ -179,7 +179,7 @@ namespace Common.Gallery
             {
                 // A missing attribute makes the indexer return null, and InnerText then throws;
                 // the catch maps that to "no ClipGeometry".
-                clipGeometry = (string)groupNode.Attributes["ClipGeometry"].InnerText;
+                clipGeometry = groupNode.Attributes["ClipGeometry"].InnerText;
             }
             catch (Exception)
             {
@@ -192,7 +192,7 @@ namespace Common.Gallery
                 if (item is System.Xml.XmlNode && ((System.Xml.XmlNode)item).Name.ToUpper().Equals(Consts.GEOMETRYDRAWING_NODENAME))
                 {
                     // A GeometryDrawing that yields null is left out and does not fail the group.
-                    currGeometry = (Geometry)GetGeometryOfGeometryDrawing((System.Xml.XmlNode)item);
+                    currGeometry = GetGeometryOfGeometryDrawing((System.Xml.XmlNode)item);
                     if (currGeometry != null)
                     {
                         geometries.Add(currGeometry);
@@ -201,7 +201,7 @@ namespace Common.Gallery
                 // 多个图形，递归并累加
                 else if (item is System.Xml.XmlNode && ((System.Xml.XmlNode)item).Name.ToUpper().Equals("DRAWINGGROUP"))
                 {
-                    currGeometry = (Geometry)GetGroupGeometry((System.Xml.XmlNode)item);
+                    currGeometry = GetGroupGeometry((System.Xml.XmlNode)item);
                     if (currGeometry != null)
                     {
                         geometries.Add(currGeometry);
@@ -256,7 +256,7 @@ namespace Common.Gallery
             string retTransform;
             try
             {
-                retTransform = (string)geometryDrawingNode.Attributes["Transform"].InnerText;
+                retTransform = geometryDrawingNode.Attributes["Transform"].InnerText;
             }
             catch (Exception)
             {
