@@ -37,12 +37,12 @@ namespace Common
                     case PlatformID.Win32Windows:
                         // For this platform only the minor number is checked. The major number is
                         // ignored.
-                        var vsion = os.Version.Minor;
-                        if (vsion == 90)
+                        var minor = os.Version.Minor;
+                        if (minor == 90)
                             retStr = "ME";
                         else
                         {
-                            switch (vsion)
+                            switch (minor)
                             {
                                 case 0:
                                     retStr = "95";

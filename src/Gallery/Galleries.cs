@@ -16,7 +16,7 @@ namespace Common.Gallery
         private string _sysGalleryPath = null;
         private string _userGalleryPath = null;
         private const string GalleryPicExt = Constants.sGalleryPicExt;
-        private List<string> _filesPath = new List<string>();
+        private List<string> _userFilesPath = new List<string>();
         private List<string> _sysFilesPath = new List<string>();
         public Galleries() { }
 
@@ -31,13 +31,13 @@ namespace Common.Gallery
             SysGalleriesList = new List<Gallery>();
             UserGalleriesList = new List<Gallery>();
             _sysFilesPath.Clear();
-            _filesPath.Clear();
+            _userFilesPath.Clear();
             GetGalleryXmlFilePaths();
             foreach (var file in _sysFilesPath)
             {
                 LoadGallery(file, key, iv, false, SysGalleriesList);
             }
-            foreach (var file in _filesPath)
+            foreach (var file in _userFilesPath)
             {
                 LoadGallery(file, key, iv, true, UserGalleriesList);
             }
@@ -83,8 +83,7 @@ namespace Common.Gallery
                             // that form exactly.
                             if (f.Extension.Equals(GalleryPicExt))
                             {
-                                // Paths are appended without clearing the list, so calling this
-                                // method again adds duplicate entries.
+                                // LoadGalleries clears the list before each scan.
                                 _sysFilesPath.Add(f.FullName);
                             }
                         }
@@ -107,7 +106,7 @@ namespace Common.Gallery
                             var f = fileInfo[i];
                             if (f.Extension.Equals(GalleryPicExt))
                             {
-                                _filesPath.Add(f.FullName);
+                                _userFilesPath.Add(f.FullName);
                             }
                         }
                     }
