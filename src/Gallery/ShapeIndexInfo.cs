@@ -1,7 +1,4 @@
 using System;
-using System.Linq;
-using System.Runtime.CompilerServices;
-using System.Windows;
 
 namespace Common.Gallery
 {
@@ -10,31 +7,14 @@ namespace Common.Gallery
   /// </summary>
   public class ShapeIndexInfo : IComparable
   {
-    public int Index
-    {
-      [MethodImpl(MethodImplOptions.NoInlining)] get;
-      [MethodImpl(MethodImplOptions.NoInlining)] set;
-    }
+    public int Index { get; set; }
 
-    public string NameZh
-    {
-      [MethodImpl(MethodImplOptions.NoInlining)] get;
-      [MethodImpl(MethodImplOptions.NoInlining)] set;
-    }
+    public string NameZh { get; set; }
 
-    public string NameEn
-    {
-      [MethodImpl(MethodImplOptions.NoInlining)] get;
-      [MethodImpl(MethodImplOptions.NoInlining)] set;
-    }
+    public string NameEn { get; set; }
 
-    public string GeoString
-    {
-      [MethodImpl(MethodImplOptions.NoInlining)] get;
-      [MethodImpl(MethodImplOptions.NoInlining)] set;
-    }
+    public string GeoString { get; set; }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public ShapeIndexInfo(int index, string nameZh, string nameEn, string geoString)
     {
       Index = index;
@@ -43,7 +23,6 @@ namespace Common.Gallery
       this.GeoString = geoString;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public int CompareTo(object obj)
     {
       // Null or any object that is not a ShapeIndexInfo gives -1, so this shape compares as lower

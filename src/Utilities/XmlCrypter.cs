@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Xml;
 using Common.Exceptions;
 
@@ -10,7 +9,6 @@ namespace Common.Utilities
     /// </summary>
     public class XmlCrypter
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void EncryptXmlStringAndSave(string xmlString, string fileHeaderString, string rootElementName,
             string key, byte[] iv, string saveFilename, long picSize = -1, string picBase64 = null,
             bool isGallery = false, bool isUserGallery = false)
@@ -109,7 +107,6 @@ namespace Common.Utilities
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetDecryptedStringFromXml(string filename, string fileHeaderString,
             string rootElementName, string key, byte[] iv, bool isGallery = false, bool isUserGallery = false)
         {
